@@ -38,7 +38,7 @@ public static class Program
     /// <summary>
     /// Runs one command; false when the line is not one.
     /// </summary>
-    private static bool Run(string line)
+    public static bool Run(string line)
     {
         string[] words = line.Split(' ', 2);
         string argument = words.Length > 1 ? words[1].Trim() : "";

@@ -25,26 +25,12 @@ public class GameTests
         File.Delete("PlayerPrefs.txt");
     }
 
-    private static void Wait(float seconds)
+    /// <summary>
+    /// A command of the example's, as the player types it.
+    /// </summary>
+    private static void Do(string command)
     {
-        for (int i = 0; i < Math.Round(seconds * 60); i++)
-        {
-            Host.Frame(Program.FrameTime);
-        }
-    }
-
-    private static void Key(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Frame(Program.FrameTime);
-        Host.Release(key);
-        Host.Frame(Program.FrameTime);
-    }
-
-    private static void Click(int button)
-    {
-        Host.Click(button);
-        Host.Frame(Program.FrameTime);
+        Assert.True(Program.Run(command));
     }
 
     private static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
@@ -62,7 +48,7 @@ public class GameTests
     private static Ball Play()
     {
         Host.Load("Game");
-        Wait(4.1f);
+        Do("wait 4.1");
         return Find<Ball>("Ball");
     }
 
@@ -112,12 +98,12 @@ public class GameTests
     public void TitleShowsTheSavedBestScore()
     {
         Host.Load("Title");
-        Wait(0.1f);
+        Do("wait 0.1");
         Assert.Equal("0", Find<Text>("Score").text);
 
         PlayerPrefs.SetInt("score", 42);
         Host.Load("Title");
-        Wait(0.1f);
+        Do("wait 0.1");
         Assert.Equal("42", Find<Text>("Score").text);
     }
 
@@ -125,12 +111,12 @@ public class GameTests
     public void PlayClicksThenLoadsTheGame()
     {
         Host.Load("Title");
-        Wait(0.1f);
-        Find<Button>("Play").onClick.Invoke();
+        Do("wait 0.1");
+        Do("press Play");
         Assert.Equal(1, Heard("click"));
-        Wait(0.25f);
+        Do("wait 0.25");
         Assert.Null(GameObject.Find("GameManager"));
-        Wait(0.1f);
+        Do("wait 0.1");
         Assert.NotNull(GameObject.Find("GameManager"));
     }
 
@@ -138,13 +124,13 @@ public class GameTests
     public void EscapeQuitsTheTitleAndTheGame()
     {
         Host.Load("Title");
-        Wait(0.1f);
-        Key(KeyCode.Escape);
+        Do("wait 0.1");
+        Do("key Escape");
         Assert.True(Host.QuitCalled);
 
         Play();
         Assert.False(Host.QuitCalled);
-        Key(KeyCode.Escape);
+        Do("key Escape");
         Assert.True(Host.QuitCalled);
     }
 
@@ -171,13 +157,13 @@ public class GameTests
     {
         Ball ball = Play();
         NoFires();
-        Wait(9.8f);
+        Do("wait 9.8");
         Assert.Equal(3, Speed(ball), 2);
-        Wait(0.3f);
+        Do("wait 0.3");
         Assert.Equal(4, Speed(ball), 2);
-        Wait(10);
+        Do("wait 10");
         Assert.Equal(5, Speed(ball), 2);
-        Wait(20);
+        Do("wait 20");
         Assert.Equal(5, Speed(ball), 2);
     }
 
@@ -188,7 +174,7 @@ public class GameTests
         NoFires();
         Program.Set(ball, "direction", new Vector2(0.6f, 0.8f));
         ball.transform.position = new Vector3(0, 3.5f, 0);
-        Wait(0.5f);
+        Do("wait 0.5");
         Vector2 direction = Step(ball).normalized;
         Assert.Equal(0.6f, direction.x, 3);
         Assert.Equal(-0.8f, direction.y, 3);
@@ -206,7 +192,7 @@ public class GameTests
     {
         Play();
         Assert.Equal(new[] { WallType.BOTTOM }, Armed());
-        Key(KeyCode.S);
+        Do("key S");
         Assert.Equal(new[] { WallType.BOTTOM }, Armed());
 
         (KeyCode, WallType)[] choices =
@@ -216,7 +202,7 @@ public class GameTests
         };
         foreach ((KeyCode key, WallType wall) in choices)
         {
-            Key(key);
+            Do("key " + key);
             Assert.Equal(new[] { wall }, Armed());
         }
     }
@@ -227,19 +213,19 @@ public class GameTests
         Ball ball = Play();
         NoFires();
         Still(ball, 0, 1.65f, 0.8f);
-        Wait(3.1f);
-        Click(0);
+        Do("wait 3.1");
+        Do("click 0");
         Assert.Equal(1, Heard("shootball"));
         GameObject bullet = GameObject.Find("BallBullet(Clone)");
 
         // 3.5 units at 5 a second: 0.7 s, which scores 3.
-        Wait(0.8f);
+        Do("wait 0.8");
         Assert.Equal(1, Heard("hitball"));
         Assert.Equal(1, ball.transform.localScale.x, 3);
         Assert.Equal("Score:\n3", Find<Text>("Score").text);
         Assert.Equal(3, PlayerPrefs.GetInt("score"));
         Assert.True(bullet.GetComponent<Animator>().GetBool("death"));
-        Wait(1);
+        Do("wait 1");
         Assert.Null(GameObject.Find("BallBullet(Clone)"));
     }
 
@@ -248,10 +234,10 @@ public class GameTests
     {
         Ball ball = Play();
         Still(ball, 0, 1);
-        Wait(3.1f);
-        Click(1);
+        Do("wait 3.1");
+        Do("click 1");
         Assert.Equal(1, Heard("shootwall"));
-        Wait(1);
+        Do("wait 1");
         Assert.Equal(0, Heard("hitball"));
         Assert.Equal(1, Heard("hitwall"));
         Assert.Null(GameObject.Find("WallBullet(Clone)"));
@@ -259,7 +245,7 @@ public class GameTests
         Assert.False(Find<Collider2D>("Fire TOP").enabled);
         Assert.True(Find<ParticleSystem>("Fire BOTTOM").isEmitting);
 
-        Wait(5);
+        Do("wait 5");
         Assert.True(Find<ParticleSystem>("Fire TOP").isEmitting);
         Assert.True(Find<Collider2D>("Fire TOP").enabled);
     }
@@ -288,23 +274,23 @@ public class GameTests
     {
         Ball ball = Play();
         Still(ball, 0, -1.5f);
-        Wait(3.1f);
+        Do("wait 3.1");
         // A hit right in front of the cannon still scores 1.
-        Click(0);
-        Wait(0.2f);
+        Do("click 0");
+        Do("wait 0.2");
         Assert.Equal("Score:\n1", Find<Text>("Score").text);
 
         Still(ball, 0, 3.5f, 0.41f);
-        Wait(0.5f);
+        Do("wait 0.5");
         Assert.Equal("Game Over", Find<Text>("Countdown").text);
         Assert.Equal(1, Heard("gameover"));
         Assert.Null(GameObject.Find("Ball"));
-        Wait(3.1f);
-        Click(0);
+        Do("wait 3.1");
+        Do("click 0");
         Assert.Equal(1, Heard("shootball"));
 
-        Find<Button>("End").onClick.Invoke();
-        Wait(0.1f);
+        Do("press End");
+        Do("wait 0.1");
         Assert.Equal("1", Find<Text>("Score").text);
     }
 
@@ -344,7 +330,7 @@ public class GameTests
     public void ElapsedTimeCountsSecondsWithTwoDecimals()
     {
         Host.Load("Game");
-        Wait(1.5f);
+        Do("wait 1.5");
         Assert.Equal("1.50", Find<Text>("ElapsedTime").text);
     }
 
@@ -354,12 +340,12 @@ public class GameTests
         Ball ball = Play();
         NoFires();
         Still(ball, 3, 3);
-        Click(0);
+        Do("click 0");
         Assert.Equal(0, Heard("shootball"));
         Assert.Null(GameObject.Find("BallBullet(Clone)"));
 
-        Wait(3.1f);
-        Click(0);
+        Do("wait 3.1");
+        Do("click 0");
         Assert.Equal(1, Heard("shootball"));
         Assert.Equal(-2.45f, GameObject.Find("BallBullet(Clone)").transform.position.y, 3);
     }
@@ -370,9 +356,9 @@ public class GameTests
         Ball ball = Play();
         NoFires();
         Still(ball, 0, -1.5f, 1.2f);
-        Wait(3.1f);
-        Click(0);
-        Wait(0.2f);
+        Do("wait 3.1");
+        Do("click 0");
+        Do("wait 0.2");
         Assert.Equal(1, Heard("hitball"));
         Assert.Equal(1.2f, ball.transform.localScale.x, 5);
     }
@@ -382,8 +368,8 @@ public class GameTests
     {
         Ball ball = Play();
         Still(ball, 3, 0);
-        Wait(3.1f);
-        Click(1);
+        Do("wait 3.1");
+        Do("click 1");
         GameObject.Find("WallBullet(Clone)").transform.position = new Vector3(0, -4.5f, 0);
         Host.Frame(Program.FrameTime);
         Assert.Equal(0, Heard("hitwall"));
