@@ -108,7 +108,7 @@ public class Ball : MonoBehaviour
         transform.localScale = newScale;
 
         // Comprobamos si la pelota es demasiado pequeña
-        if (currentScale.x <= MINIMUM_SIZE_BEFORE_GAME_OVER)
+        if (newScale.x <= MINIMUM_SIZE_BEFORE_GAME_OVER)
         {
             gameManager.GameOver();
         }
