@@ -83,7 +83,7 @@ public class Ball : MonoBehaviour
         };
 
         // Integer Random.Range excludes its upper bound, so the index is always 0 to 3.
-        int directionIndex = Random.Range(0, 4);
+        int directionIndex = Random.Range(0, possibleDirections.Length);
         Vector2 minimumDirection = possibleDirections[directionIndex];
 
         // Le añadimos un poco de aleatoriedad a la dirección predefinida (Para evitar que tras cada rebote la pelota vaya en una dirección repetida)
