@@ -53,7 +53,7 @@ public class GameTests
     }
 
     /// <summary>
-    /// Takes the fires out of the scene, for the jobs that don't need them.
+    /// Takes the fires out of the scene, for the tests that don't need them.
     /// </summary>
     private static void NoFires()
     {
